@@ -448,16 +448,52 @@ public class PolishedMovement : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// Passes the move in the player's own axes: "Forward" along local z, "Sideways" along local x.
+    /// </summary>
     private void ConvertMoveInputAndPassItToAnimator(Vector3 moveInput)
     {
+        Vector3 forward = transform.forward;
+        Vector3 right = transform.right;
+        anim.SetFloat("Forward", moveInput.x * forward.x + moveInput.y * forward.y + moveInput.z * forward.z);
+        anim.SetFloat("Sideways", moveInput.x * right.x + moveInput.y * right.y + moveInput.z * right.z);
     }
 
+    /// <summary>
+    /// Turns toward Enemies[currTarget] on the ground plane, with angSpeed eased as in
+    /// HandleMovementNormal. A target past the end of the list (its enemy destroyed) goes back to 0.
+    /// </summary>
     private void HandleRotationOnLock()
     {
+        if (currTarget >= Enemies.Count)
+        {
+            currTarget = 0;
+        }
+        Vector3 targetDir = Enemies[currTarget].position - transform.position;
+        targetDir.y = 0;
+        float extraAngSpeed = turnSpeed - angSpeed;
+        extraAngSpeed = Mathf.Clamp(extraAngSpeed, -angAcceleration * dt, angAcceleration * dt);
+        angSpeed += extraAngSpeed;
+        transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(targetDir), angSpeed * dt);
+        lookHere = transform.rotation;
     }
 
+    /// <summary>
+    /// Moves camTarget toward the current enemy while locked on, else toward the player, closing
+    /// camTargetSpeed * dt of the gap each frame.
+    /// </summary>
     private void HandleCameraTarget()
     {
+        if (camTarget == null)
+        {
+            return;
+        }
+        targetPos = transform.position;
+        if (lockTarget && currTarget < Enemies.Count)
+        {
+            targetPos = Enemies[currTarget].position;
+        }
+        camTarget.position += (targetPos - camTarget.position) * Mathf.Clamp01(camTargetSpeed * dt);
     }
 
     #region AnimatorFunctions

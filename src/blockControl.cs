@@ -108,7 +108,8 @@ public class blockControl : MonoBehaviour
     }
 
     void finishGame(){
-
+        // Stops the spawner: Update would index the cleared list.
+        enabled = false;
         blocksCreates.Clear();
         blocksToCreate.Clear();
     }
