@@ -215,7 +215,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        internal static System.Random generator = new System.Random();
+        static readonly System.Random generator = new System.Random();
 
         /// <summary>The upper bound is excluded.</summary>
         public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
