@@ -25,17 +25,18 @@ public class EnemyIA : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        var dt = Time.deltaTime;
+
         // The player may already be destroyed.
-        if (!activeMovement || player == null)
+        if (activeMovement && player != null)
         {
-            return;
-        }
-        Vector3 toPlayer = player.position - transform.position;
-        toPlayer.y = 0;
-        transform.rotation = Quaternion.LookRotation(toPlayer);
-        if (toPlayer.magnitude > stopDistance)
-        {
-            transform.position += toPlayer.normalized * walkSpeed * Time.deltaTime;
+            Vector3 toPlayer = player.position - transform.position;
+            toPlayer.y = 0;
+            transform.rotation = Quaternion.LookRotation(toPlayer);
+            if (toPlayer.magnitude > stopDistance)
+            {
+                transform.position += toPlayer.normalized * walkSpeed * dt;
+            }
         }
     }
 

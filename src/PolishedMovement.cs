@@ -453,10 +453,8 @@ public class PolishedMovement : MonoBehaviour
     /// </summary>
     private void ConvertMoveInputAndPassItToAnimator(Vector3 moveInput)
     {
-        Vector3 forward = transform.forward;
-        Vector3 right = transform.right;
-        anim.SetFloat("Forward", moveInput.x * forward.x + moveInput.y * forward.y + moveInput.z * forward.z);
-        anim.SetFloat("Sideways", moveInput.x * right.x + moveInput.y * right.y + moveInput.z * right.z);
+        anim.SetFloat("Forward", Vector3.Dot(moveInput, transform.forward));
+        anim.SetFloat("Sideways", Vector3.Dot(moveInput, transform.right));
     }
 
     /// <summary>
@@ -484,16 +482,15 @@ public class PolishedMovement : MonoBehaviour
     /// </summary>
     private void HandleCameraTarget()
     {
-        if (camTarget == null)
+        if (camTarget != null)
         {
-            return;
+            targetPos = transform.position;
+            if (lockTarget && currTarget < Enemies.Count)
+            {
+                targetPos = Enemies[currTarget].position;
+            }
+            camTarget.position += (targetPos - camTarget.position) * Mathf.Clamp01(camTargetSpeed * dt);
         }
-        targetPos = transform.position;
-        if (lockTarget && currTarget < Enemies.Count)
-        {
-            targetPos = Enemies[currTarget].position;
-        }
-        camTarget.position += (targetPos - camTarget.position) * Mathf.Clamp01(camTargetSpeed * dt);
     }
 
     #region AnimatorFunctions

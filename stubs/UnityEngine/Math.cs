@@ -39,7 +39,7 @@ namespace UnityEngine
             return (float)(Math.Acos(cos) * 180 / Math.PI);
         }
 
-        internal static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         internal static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         internal float Get(int axis) => axis == 0 ? x : axis == 1 ? y : z;
