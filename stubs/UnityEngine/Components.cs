@@ -84,12 +84,11 @@ namespace UnityEngine
     {
         /// <summary>Set by the scene builder, as the inspector would.</summary>
         public float duration = 1;
-        public bool loop;
         float startTime;
 
         internal override void OnWake() => startTime = Engine.time;
 
-        public bool isPlaying => loop || Engine.time - startTime < duration;
+        public bool isPlaying => Engine.time - startTime < duration;
     }
 
     public class Avatar : Object { }
@@ -204,7 +203,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {

@@ -83,7 +83,7 @@ namespace UnityEngine
         internal IEnumerable<GameObject> SelfAndChildren() =>
             new[] { this }.Concat(transform.children.SelectMany(child => child.gameObject.SelfAndChildren()));
 
-        public T[] GetComponentsInChildren<T>() =>
+        internal T[] GetComponentsInChildren<T>() =>
             SelfAndChildren().Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().ToArray();
 
         public static GameObject Find(string name) => Engine.ActiveObjects().FirstOrDefault(go => go.name == name);
@@ -222,7 +222,7 @@ namespace UnityEngine
         public RangeAttribute(float min, float max) { }
     }
 
-    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
+    public enum RuntimeInitializeLoadType { BeforeSceneLoad }
 
     public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
     {

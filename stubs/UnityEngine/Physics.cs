@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
         /// <summary>The box, in the object's own axes; set by the scene builder.</summary>
         public Vector3 center;
         public Vector3 size = new Vector3(1, 1, 1);
@@ -83,8 +82,8 @@ namespace UnityEngine
             this.direction = direction.normalized;
         }
 
-        public Vector3 origin { get; }
-        public Vector3 direction { get; }
+        internal Vector3 origin { get; }
+        internal Vector3 direction { get; }
     }
 
     public struct RaycastHit
