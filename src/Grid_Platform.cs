@@ -15,10 +15,9 @@ public class Grid_Platform : MonoBehaviour
     Color green = Color.green;
     float duration = 1f;
     /// <summary>
-    /// Static, so every Grid_Platform shares one fade value and the fade carries on between
-    /// instances.
+    /// This platform's own fade value, so each grid starts its spotlight at yellow.
     /// </summary>
-    static float t = 0;
+    float t = 0;
     float currGridVel;
     public float accelGrid = 30.0f;
     public float maxGridVel = 10.0f;

@@ -294,11 +294,11 @@ public class LevelTests
     [Fact]
     public void MovingHazardsFallSwingAndRiseAsTheyAreTouched()
     {
-        GameObject body = null, box = null, grid = null, cog = null, gridPad = null;
+        GameObject body = null, box = null;
         FallBlock fallBlock = null;
         officeBlockFloor floor = null;
         Transform jail = null;
-        Light spot = null;
+        Grid_Platform first = null, second = null;
         PendulumMotion pendulum = null;
         var stripes = new[] { new Material(), new Material() };
         World.Load(() =>
@@ -317,11 +317,16 @@ public class LevelTests
             box = World.Make("Box", 60, -500, 0, tag: "Box");
             box.Box<BoxCollider>(1, 1, 1, false);
             box.AddComponent<Rigidbody>();
-            var gridPlatform = (gridPad = World.Make("GridPlatform", 60, 0, 0)).AddComponent<Grid_Platform>();
-            gridPlatform.gameObject.Box<BoxCollider>(2, 2, 2);
-            gridPlatform.grid = grid = World.Make("Grid", 60, 1, 10);
-            gridPlatform.ballButtonCog = cog = World.Make("Cog");
-            gridPlatform.spotLight = spot = World.Make("Spot").AddComponent<Light>();
+            Grid_Platform GridPlatform(float x)
+            {
+                var gridPlatform = World.Make("GridPlatform", x, 0, 0).AddComponent<Grid_Platform>();
+                gridPlatform.gameObject.Box<BoxCollider>(2, 2, 2);
+                gridPlatform.grid = World.Make("Grid", x, 1, 10);
+                gridPlatform.ballButtonCog = World.Make("Cog");
+                gridPlatform.spotLight = World.Make("Spot").AddComponent<Light>();
+                return gridPlatform;
+            }
+            (first, second) = (GridPlatform(60), GridPlatform(100));
             pendulum = World.Make("Pendulum", 80, 0, 0).AddComponent<PendulumMotion>();
         });
         Engine.Run(25);
@@ -337,17 +342,19 @@ public class LevelTests
         Assert.True(fallBlock.transform.position.y < 0);
         World.Touch(body, "Player", floor.transform);
         World.Touch(body, "Player", jail.parent);
-        World.Touch(box, "Box", gridPad.transform);
+        World.Touch(box, "Box", first.transform);
         Engine.Run(10);
-        Assert.True(grid.transform.position.y > 1);
-        Assert.True(cog.transform.eulerAngles.y > 0);
-        Assert.True(spot.color.r < 1 && spot.color.g > 0.92f);
+        Assert.True(first.grid.transform.position.y > 1);
+        Assert.True(first.ballButtonCog.transform.eulerAngles.y > 0);
+        Assert.True(first.spotLight.color.r < 1 && first.spotLight.color.g > 0.92f);
         Engine.Run(300);
         Assert.True(fallBlock == null && floor == null);
         Assert.Equal(new Vector3(0, -3, -2).ToString(), jail.localPosition.ToString());
-        Assert.InRange(grid.transform.position.y, 50, 51);
-        Assert.Equal(0, spot.color.r, 3);
-        Assert.Equal(1, spot.color.g, 3);
+        Assert.InRange(first.grid.transform.position.y, 50, 51);
+        Assert.Equal(0, first.spotLight.color.r, 3);
+        Assert.Equal(1, first.spotLight.color.g, 3);
+        World.Touch(box, "Box", second.transform);
+        Assert.Equal(0.99, second.spotLight.color.r, 3);
     }
 
     [Fact]
