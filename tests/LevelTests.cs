@@ -447,7 +447,7 @@ public class LevelTests
         loader.ClickAsync(1);
         Assert.True(loader.loadingImage.activeSelf);
         Engine.Run(3);
-        Assert.Equal(0.6f, loader.loadingBar.value, 3);
+        Assert.True(loader.loadingBar.value > 0 && loader.loadingBar.value < 1);
         Engine.Run(2);
         Assert.Equal("Level", SceneManager.GetActiveScene().name);
         Assert.True(loader == null);

@@ -115,7 +115,12 @@ public class PlayerTests
     public void LockOnMovesAtLockSpeedFacingTheTargetAndQStepsThroughTheSkeletons()
     {
         GameObject right = null, left = null;
-        Load(more: () => (right, left) = (Skeleton(100), Skeleton(-100)));
+        Transform camTarget = null;
+        Load(more: () =>
+        {
+            (right, left) = (Skeleton(100), Skeleton(-100));
+            player.camTarget = camTarget = World.Make("CamTarget").transform;
+        });
         Assert.Equal(new[] { right.transform, left.transform }, player.Enemies);
         World.Tap("Fire2");
         Engine.Step();
@@ -124,13 +129,19 @@ public class PlayerTests
         Engine.Run(30);
         Assert.Equal(10, player.speedMagnitude, 3);
         Assert.True(player.transform.forward.x > 0.99f);
+        Assert.True(camTarget.position.x > 90);
         Engine.ClearInput();
         World.Tap("Q");
         Engine.Run(30);
         Assert.True(player.transform.forward.x < -0.99f);
+        Assert.True(camTarget.position.x < -90);
         World.Tap("Q");
         Engine.Run(30);
         Assert.True(player.transform.forward.x > 0.99f);
+        World.Tap("Fire2");
+        Engine.Run(100);
+        Assert.False(player.lockTarget);
+        Assert.True((camTarget.position - player.transform.position).magnitude < 0.01f);
     }
 
     [Fact]
