@@ -70,7 +70,7 @@ static class Program
                 + $" | stamina {player.GetComponent<PolishedMovement>().staminaAmount:0}";
         var clock = GameObject.Find("Clock");
         if (clock != null) status += $" | clock {clock.GetComponent<Slider>().value:0}";
-        status += $" | rooms {Engine.All<BlockMovement>().Length} | skeletons {GameObject.FindGameObjectsWithTag("Skeleton").Length}";
+        status += $" | rooms {string.Join(" ", Engine.All<BlockMovement>().Select(room => room.name.Replace("(Clone)", "")))} | skeletons {GameObject.FindGameObjectsWithTag("Skeleton").Length}";
         foreach (var text in Engine.All<Text>().Where(t => t.text != "")) status += $" | {text.name} \"{text.text}\"";
         return status;
     }
@@ -170,20 +170,123 @@ static class Program
         Box<BoxCollider>(Make("StartFloor"), 20, 1, 100, false, -0.5f);
         Box<BoxCollider>(Make("NonInitialBlock", null, 0, 1, -45, "NonInitialBlock"), 20, 4, 2, true);
         Make("BlocksLight").AddComponent<Light>();
+        Scenery(player.transform);
         var spawner = Make("Blocks").AddComponent<blockControl>();
-        spawner.maxNumberOfBlocks = 4;
-        spawner.blocks = new[] { Room("PlainRoom"), SpikeRoom(), EnemyRoom() };
-        var endFloor = Make("EndFloor", null, 0, 0, -400);
+        spawner.maxNumberOfBlocks = 7;
+        spawner.blocks = new[] { Room("PlainRoom"), SpikeRoom(), EnemyRoom(), PuzzleRoom(), TrapRoom(), PlatformRoom() };
+        var endFloor = Make("EndFloor", null, 0, 0, -700);
         Box<BoxCollider>(endFloor, 20, 1, 100, false, -0.5f);
         Box<BoxCollider>(Make("FinalGame", endFloor, 0, 1, 40, "FinalGame"), 20, 4, 2, true);
     }
 
-    static GameObject Room(string name)
+    static void Scenery(Transform player)
+    {
+        Make("Balloon", null, -8, 6, -10).AddComponent<AirRotation>();
+        Make("Fan", null, 8, 6, -10).AddComponent<Rotate_Fan>();
+        Make("Statue", null, -8, 0, -20).AddComponent<ChangeRotation>();
+        var spot = Make("Spotlight", null, 0, 0, -20);
+        spot.AddComponent<Light>();
+        spot.AddComponent<light>();
+        var master = Make("Master", null, -15, 5, 0);
+        master.AddComponent<MasterMovement>().player = player;
+        var shadow = Make("MasterShadow", null, 15, 5, 0);
+        shadow.AddComponent<MeshRenderer>();
+        shadow.AddComponent<Invisible>().master = master.transform;
+        Make("Seats").AddComponent<Seats>().player = player;
+    }
+
+    static GameObject Room(string name, bool floor = true)
     {
         var room = Engine.Prefab(Make(name));
         room.AddComponent<BlockMovement>();
         Box<BoxCollider>(room, 20, 10, 100, true, 5);
-        Box<BoxCollider>(Make("Floor", room), 20, 1, 100, false, -0.5f);
+        if (floor) Floor("Floor", room, 0, 100);
+        return room;
+    }
+
+    /// <summary>A floor piece whose top is the room's y 0; with trigger, a trigger box over it tells what steps on it.</summary>
+    static GameObject Floor(string name, GameObject room, float z, float length, bool trigger = false)
+    {
+        var floor = Make(name, room, 0, 0, z);
+        Box<BoxCollider>(floor, 20, 1, length, false, -0.5f);
+        if (trigger) Box<BoxCollider>(floor, 20, 2, length, true, 0.5f);
+        return floor;
+    }
+
+    static GameObject PuzzleRoom()
+    {
+        var room = Room("PuzzleRoom");
+        var colours = new[] { new Material { color = Color.red }, new Material { color = Color.green }, new Material { color = Color.blue } };
+        var lampLight = Engine.Prefab(Make("LampLight")).AddComponent<Light>();
+        var puzzle = room.AddComponent<BlockColorController>();
+        puzzle.door1 = Make("Door1", room, -5, 0, -45).transform;
+        puzzle.door2 = Make("Door2", room, 5, 0, -45).transform;
+        var lamps = new GameObject[3];
+        var blocks = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            lamps[i] = Make("Lamp", room, -9, 5, 20 - 20 * i);
+            lamps[i].AddComponent<MeshRenderer>();
+            var lamp = lamps[i].AddComponent<ControllerLamps>();
+            (lamp.material, lamp.lightPrefab, lamp.colorBlock) = (colours, lampLight, room);
+            blocks[i] = Make("ColourBlock", room, 0, 0, 20 - 20 * i);
+            blocks[i].AddComponent<MeshRenderer>();
+            Box<BoxCollider>(blocks[i], 4, 2, 4, true, 1);
+            var block = blocks[i].AddComponent<ColorPuzzle>();
+            (block.lamp, block.material) = (lamps[i], colours);
+        }
+        (puzzle.lamp1, puzzle.lamp2, puzzle.lamp3) = (lamps[0], lamps[1], lamps[2]);
+        (puzzle.trigger1, puzzle.trigger2, puzzle.trigger3) = (blocks[0], blocks[1], blocks[2]);
+        return room;
+    }
+
+    static GameObject TrapRoom()
+    {
+        var room = Room("TrapRoom", false);
+        Floor("Floor", room, 20, 60);
+        Floor("Floor", room, -40, 20);
+        var trap = Make("SpikeTrap", Make("SpikeSpot", room, 0, 0, 25));
+        Box<BoxCollider>(trap, 20, 2, 4, true, 1);
+        var spikes = Make("Spikes", trap, 0, -3, 0, "Spikes");
+        Box<BoxCollider>(spikes, 20, 1, 46, true);
+        trap.AddComponent<Trap_Spike_Movement>().Spikes = spikes;
+        var bearTrap = Make("BearTrap", room, 0, 0, 0, "BearTrap");
+        Box<BoxCollider>(bearTrap, 4, 2, 4, true, 1);
+        bearTrap.AddComponent<BearTrap>();
+        for (int i = 0; i < 2; i++)
+        {
+            var fallBlock = Floor("FallBlock", room, -12.5f - 5 * i, 5, true);
+            fallBlock.AddComponent<MeshRenderer>().materials = new[] { new Material(), new Material() };
+            fallBlock.AddComponent<FallBlock>().stripes = new[] { new Material { color = Color.grey }, new Material { color = Color.yellow } };
+        }
+        Floor("OfficeFloor", room, -25, 10, true).AddComponent<officeBlockFloor>();
+        Box<BoxCollider>(Make("Beam", room, 0, 0, -25), 1, 1, 10, false, -0.5f);
+        var pendulum = Make("Pendulum", room, 0, 12, -40);
+        pendulum.AddComponent<PendulumMotion>();
+        Box<BoxCollider>(Make("Blade", pendulum, 0, -10, 0, "Spikes"), 1, 2, 4, true);
+        return room;
+    }
+
+    static GameObject PlatformRoom()
+    {
+        var room = Room("PlatformRoom");
+        var platform = Make("JailPlatform", room, 0, 0, 30);
+        Box<BoxCollider>(platform, 6, 2, 6, true, 1);
+        platform.AddComponent<Jail_Platform>().jail = Make("Jail", platform, 0, 10, -2).transform;
+        var button = Make("BallButton", Make("ButtonPad", room, 0, 0, 10));
+        Box<BoxCollider>(button, 4, 2, 4, true, 1);
+        var ballSpawn = button.AddComponent<BallSpawn>();
+        ballSpawn.Ball = Engine.Prefab(Make("Ball", null, 0, 0, 0, "Box"));
+        Box<BoxCollider>(ballSpawn.Ball, 1, 1, 1, false);
+        ballSpawn.Ball.AddComponent<Rigidbody>();
+        ballSpawn.ballSpawn = Make("BallSpawn", room, 6, 1, -10).transform;
+        var pad = Make("GridPad", room, 6, 0, -10);
+        Box<BoxCollider>(pad, 2, 2, 2, true, 1);
+        var gridPlatform = pad.AddComponent<Grid_Platform>();
+        gridPlatform.grid = Make("Grid", room, 0, 0, -15);
+        Box<BoxCollider>(gridPlatform.grid, 20, 10, 1, false, 5);
+        gridPlatform.ballButtonCog = Make("Cog", room, 6, 0, -12);
+        gridPlatform.spotLight = Make("Spot", room, 6, 8, -10).AddComponent<Light>();
         return room;
     }
 
