@@ -40,8 +40,8 @@ public class EnemyBolockController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Counts Skeleton-tagged objects across the whole scene, not just this room.
-        SkeletonsLeft = GameObject.FindGameObjectsWithTag("Skeleton");
+        // Counts this room's skeletons still alive; a destroyed one compares equal to null.
+        SkeletonsLeft = System.Array.FindAll(Skeletons, skeleton => skeleton != null);
       
         
         // canInstantiate makes the pickup spawn and door opening happen once.
@@ -56,14 +56,19 @@ public class EnemyBolockController : MonoBehaviour
     void OnTriggerStay(Collider collision) {
         if (collision.gameObject.CompareTag("Player")) {
             for(int i = 0; i < Skeletons.Length; i++){
-                Skeletons[i].GetComponent<EnemyIA>().activeMovement = true;
+                // Skeletons the player has killed stay in the array as destroyed (null) entries.
+                if(Skeletons[i] != null){
+                    Skeletons[i].GetComponent<EnemyIA>().activeMovement = true;
+                }
             }
         }
     }
     void OnTriggerExit(Collider collision) {
         if (collision.gameObject.CompareTag("Player")) {
             for(int i = 0; i < Skeletons.Length; i++){
-                Skeletons[i].GetComponent<EnemyIA>().activeMovement = false;
+                if(Skeletons[i] != null){
+                    Skeletons[i].GetComponent<EnemyIA>().activeMovement = false;
+                }
             }
         }
     }

@@ -140,8 +140,10 @@ public class LevelTests
             Assert.InRange(gap.magnitude, 1.8, 2);
         }
         Assert.Empty(GameObject.FindGameObjectsWithTag("PickUp"));
+        World.Make("OtherRoomsSkeleton", 0, 1, -300, tag: "Skeleton");
         foreach (var skeleton in skeletons) Object.Destroy(skeleton);
         Engine.Run(20);
+        Assert.Empty(Engine.Errors);
         Assert.Equal(pickUpSpawn.position.ToString(), GameObject.FindGameObjectsWithTag("PickUp").Single().transform.position.ToString());
         Assert.Equal(90, door.transform.eulerAngles.y, 3);
         Assert.Empty(player.Enemies);

@@ -70,7 +70,9 @@ namespace UnityEngine
             if (value) Engine.Wake(this);
         }
 
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        /// <summary>A destroyed object is null, so asking it for a component throws.</summary>
+        public T GetComponent<T>() =>
+            destroyed ? throw new NullReferenceException(name + " has been destroyed") : components.OfType<T>().FirstOrDefault();
 
         public T AddComponent<T>() where T : Component, new()
         {
