@@ -138,6 +138,9 @@ public class Refactor_PolishedMovement : MonoBehaviour
             {
                 maxSpeed = lockSpeed;
                 HandleMovementOnLock();
+                // Lock-on has no jump, but HandleJump's gravity still brings the player down.
+                jumpInput = false;
+                HandleJump();
                 HandleRotationOnLock();
             }
             else

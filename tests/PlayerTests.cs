@@ -125,9 +125,11 @@ public class PlayerTests
         World.Tap("Fire2");
         Engine.Step();
         Assert.True(player.lockTarget);
+        player.transform.position += Vector3.up * 5;
         Engine.SetAxis("Vertical1", 1);
         Engine.Run(30);
         Assert.Equal(10, player.speedMagnitude, 3);
+        Assert.Equal(1, player.transform.position.y, 3);
         Assert.True(player.transform.forward.x > 0.99f);
         Assert.True(camTarget.position.x > 90);
         Engine.ClearInput();
