@@ -107,6 +107,7 @@ public class Refactor_PolishedMovement : MonoBehaviour
         cam = Camera.main.transform;
         camHolder = cam;
         capCol = GetComponent<CapsuleCollider>();
+        lookHere = transform.rotation;
         SetupAnimator();
     }
 

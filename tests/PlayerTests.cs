@@ -27,7 +27,8 @@ public class PlayerTests
     [Fact]
     public void WalkEasesToNormalSpeedAlongTheFlattenedCameraAndTurnsTheWayItMoves()
     {
-        Load(cameraPitch: 30, cameraYaw: 90);
+        Load(more: () => player.transform.rotation = Quaternion.Euler(0, 90, 0), cameraPitch: 30, cameraYaw: 90);
+        Assert.Equal(1, player.transform.forward.x, 3);
         Engine.SetAxis("Vertical1", 1);
         Engine.SetHeld("Fire3", true);
         Engine.Run(5);
