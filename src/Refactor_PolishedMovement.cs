@@ -232,12 +232,12 @@ public class Refactor_PolishedMovement : MonoBehaviour
             }
             canSet = false;                
         }
-        // attackInput is read directly, so a press costs stamina in lock-on too. The cost is
-        // scaled by dt, so one press costs about 0.42 at 60 fps.
+        // attackInput is read directly, so a press costs stamina in lock-on too. A press lasts
+        // one frame, so it costs the whole staminaDecAttack.
         if (attackInput)
         {
             lastStaminaAmount = staminaAmount;
-            staminaAmount -= staminaDecAttack * dt;
+            staminaAmount -= staminaDecAttack;
             onTriggerEvent = true;
             // At zero stamina countUp is not reset, so the regen delay is not extended.
             if (staminaAmount > 0)

@@ -75,6 +75,7 @@ public class PlayerTests
             enemy.AddComponent<EnemyDeath>().pSystem = effect.GetComponent<ParticleSystem>();
         });
         World.Tap("Fire1");
+        Assert.InRange(player.staminaAmount, 75, 76);
         Engine.Run(23);
         Assert.False(player.AttackHitbox.activeSelf);
         Engine.Run(3);
