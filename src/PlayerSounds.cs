@@ -24,13 +24,13 @@ public class PlayerSounds : MonoBehaviour
     {
         int r = Random.Range(0, defaultAudio.Length);
 
-        if (transform.TransformPoint(transform.position).y > 2.5f)
+        if (transform.position.y > 2.5f)
         {
             canPlay = true;
         }
 
         // canPlay is set again only after rising above 2.5, so each descent plays one clip.
-        if(transform.TransformPoint(transform.position).y < 2.5f && canPlay == true)
+        if(transform.position.y < 2.5f && canPlay == true)
         {
             playerAudio.clip = defaultAudio[r];
             playerAudio.Play();

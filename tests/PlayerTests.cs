@@ -320,7 +320,7 @@ public class PlayerTests
         Assert.False(audio.isPlaying);
         audio.transform.position = new Vector3(0, 3, 0);
         Engine.Step();
-        audio.transform.position = new Vector3(0, 1, 0);
+        audio.transform.position = new Vector3(0, 2, 0);
         Engine.Step();
         Assert.True(audio.isPlaying);
     }

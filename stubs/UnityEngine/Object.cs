@@ -188,8 +188,6 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position += rotation * translation;
 
-        public Vector3 TransformPoint(Vector3 point) => position + rotation * point;
-
         public void LookAt(Transform target)
         {
             var direction = target.position - position;
