@@ -37,7 +37,7 @@ public class BlockMovement : MonoBehaviour
         scoreController = player.GetComponent<ScoreController>();
         GameObject lightBlock;
 
-        lightBlock = Instantiate(GameObject.Find("BlocksLight"),transform.position,new Quaternion(0,0,0,0));
+        lightBlock = Instantiate(GameObject.Find("BlocksLight"),transform.position,Quaternion.identity);
         // Parented so the light copy moves and falls with this block.
         lightBlock.transform.SetParent(this.gameObject.transform);
     }

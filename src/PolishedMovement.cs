@@ -34,7 +34,7 @@ public class PolishedMovement : MonoBehaviour
     private float maxSpeed;
     public float normalDistanceToGround = 4;
     public float jumpForceCompensation = 12;
-    private float jumpForce = 40;
+    private float jumpForce = 0;
     public float maxJumpAngle = 75;
     public float speedMagnitude;
     public bool onGround = true;

@@ -35,7 +35,7 @@ public class Refactor_PolishedMovement : MonoBehaviour
     public float speedMagnitude;
     public float normalDistanceToGround = 4;
     public float jumpForceCompensation = 12;
-    private float jumpForce = 40;
+    private float jumpForce = 0;
     public float maxJumpAngle = 75;
     public bool onGround = true;
     public Vector3 axisDirection;

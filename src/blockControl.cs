@@ -12,7 +12,7 @@ public class blockControl : MonoBehaviour
     List<GameObject> blocksToCreate = new List<GameObject>();
     List<GameObject> blocksCreates = new List<GameObject>();
     Vector3 position = Vector3.zero;
-    Quaternion rotation = new Quaternion(0, 0, 0, 0);
+    Quaternion rotation = Quaternion.identity;
  
     private BlockMovement blockCode;
     private bool canCreate;
