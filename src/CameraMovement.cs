@@ -68,15 +68,15 @@ public class CameraMovement : MonoBehaviour
             var targetHorSpeed = maxHorSpeed * movementHorAxis;
             // In controller mode the sensitivity fields hold the current turn speed, eased toward
             // max times axis by at most accel*dt per frame.
-            var currHorSpeed = targetHorSpeed - horizontalSensitivity;
-            currHorSpeed = Mathf.Clamp(currHorSpeed, -accelHor * dt, accelHor * dt);
-            horizontalSensitivity += currHorSpeed;
+            var extraHorSpeed = targetHorSpeed - horizontalSensitivity;
+            extraHorSpeed = Mathf.Clamp(extraHorSpeed, -accelHor * dt, accelHor * dt);
+            horizontalSensitivity += extraHorSpeed;
 
 
             var targetVerSpeed = maxVerSpeed * movementVerAxis;
-            var currVerSpeed = targetVerSpeed - verticalSensitivity;
-            currVerSpeed = Mathf.Clamp(currVerSpeed, -accelVer * dt, accelVer * dt);
-            verticalSensitivity += currVerSpeed;
+            var extraVerSpeed = targetVerSpeed - verticalSensitivity;
+            extraVerSpeed = Mathf.Clamp(extraVerSpeed, -accelVer * dt, accelVer * dt);
+            verticalSensitivity += extraVerSpeed;
         }
 
         else
@@ -100,9 +100,9 @@ public class CameraMovement : MonoBehaviour
         Vector3 currPos = transform.position - forwardsPosition;
         // Clamped at 0 so that a long frame stops the camera instead of reversing it. With
         // dampingK 100, this happens whenever dt is 0.01 seconds or more.
-        float dumpingCoef = Mathf.Max(1.0f - dampingK * dt, 0.0f);
+        float dampingCoef = Mathf.Max(1.0f - dampingK * dt, 0.0f);
 
-        speed *= dumpingCoef;
+        speed *= dampingCoef;
         // The pull grows with the offset. 1 unit away with springK 500 gives 500 units per second
         // squared.
         Vector3 springAccel = - springK * currPos;

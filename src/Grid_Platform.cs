@@ -67,9 +67,9 @@ public class Grid_Platform : MonoBehaviour
     {
         // Speed eases toward maxGridVel by at most accelGrid*dt per frame. With defaults, 30 per
         // second squared reaches 10 in about a third of a second.
-        var targetVel = maxGridVel - currGridVel;
-        targetVel = Mathf.Clamp(targetVel, -accelGrid * dt, accelGrid * dt);
-        currGridVel += targetVel;
+        var extraGridVel = maxGridVel - currGridVel;
+        extraGridVel = Mathf.Clamp(extraGridVel, -accelGrid * dt, accelGrid * dt);
+        currGridVel += extraGridVel;
 
         grid.transform.Translate(0, currGridVel * dt * sign, 0);
 

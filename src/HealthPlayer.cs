@@ -151,9 +151,9 @@ public class HealthPlayer : MonoBehaviour
     void UpdateMovement(Text text, float dt)//Responsavel pelo movimento do texto de dano
     {
         // With accelText 480, the text reaches maxTextVel 180 after 0.375 seconds.
-        var targetTextVel = maxTextVel - currTextVel;
-        targetTextVel = Mathf.Clamp(targetTextVel, -accelText * dt, accelText * dt);
-        currTextVel += targetTextVel;
+        var extraTextVel = maxTextVel - currTextVel;
+        extraTextVel = Mathf.Clamp(extraTextVel, -accelText * dt, accelText * dt);
+        currTextVel += extraTextVel;
         text.transform.Translate(0f, -currTextVel * dt, 0);
     }
 

@@ -43,9 +43,9 @@ public class Jail_Platform : MonoBehaviour
         {
             // Speed eases toward maxTargetVel by at most accel*dt per frame. With defaults, 1000
             // per second squared reaches 500 in half a second.
-            var targetVel = maxTargetVel - currVel;
-            targetVel = Mathf.Clamp(targetVel, -accel * dt, accel * dt);
-            currVel += targetVel;
+            var extraVel = maxTargetVel - currVel;
+            extraVel = Mathf.Clamp(extraVel, -accel * dt, accel * dt);
+            currVel += extraVel;
 
             jail.transform.Translate(0, -currVel * dt, 0);
 
