@@ -25,8 +25,6 @@ public class BlockColorController : MonoBehaviour
     bool active2;
     bool active3;
 
-    float dt;
-
     // Start is called before the first frame update
     void Start()
     {
@@ -37,7 +35,6 @@ public class BlockColorController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        dt = Time.deltaTime;
         // Check runs every frame, so a match that is lost later clears its flag again. Nothing in
         // this class sets isClosed back to true.
         Check();

@@ -372,10 +372,7 @@ public class PolishedMovement : MonoBehaviour
         Ray groundRay;
         RaycastHit hitInfo;
         groundRay = new Ray(transform.localPosition - rayOffset, Vector3.down);
-        if (Physics.Raycast(groundRay, out hitInfo))
-        {
-            Vector3 groundNormal = hitInfo.normal;
-        }
+        Physics.Raycast(groundRay, out hitInfo);
         float angle = Vector3.Angle(Vector3.up, hitInfo.normal);
         onGround = Physics.Raycast(ray, normalDistanceToGround) || Physics.Raycast(groundRay, normalDistanceToGround);
         if (jumpInput && onGround && angle <= maxJumpAngle && staminaAmount > 0)
@@ -426,9 +423,6 @@ public class PolishedMovement : MonoBehaviour
         if (attackInput)
         {
             isAttacking = true;
-        }
-        if (AttackHitbox != null)
-        {
         }
     }
 

@@ -27,9 +27,6 @@ public class blockControl : MonoBehaviour
     }
     // Update is called once per frame
     void Update(){
-        float deltaT = Time.deltaTime;
-        
-
         // Spawns only once the player enters the newest block; the new block's playerIn starts
         // false, so one block is made per entry.
         if(blocksCreates[blocksCreates.Count-1].GetComponent<BlockMovement>().playerIn){
